@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using iTextSharp.text.pdf;
 
@@ -38,7 +39,12 @@ namespace FireFormPDF
                float scaleY = (size.Height + _sizeOffset.Height) / size.Height;
                // The top-left corner moves by the offset; the page grows from there to the right and down.
                float top = size.Height - _offset.Y;
-               writer.DirectContent.AddTemplate(writer.GetImportedPage(reader, 1), scaleX, 0, 0, scaleY, _offset.X, top - scaleY * size.Height);
+               // The matrix is written in full: AddTemplate would round the scale to two decimals.
+               var content = writer.DirectContent;
+               content.SaveState();
+               content.SetLiteral(string.Format(CultureInfo.InvariantCulture, "{0} 0 0 {1} {2} {3} cm\n", scaleX, scaleY, _offset.X, top - scaleY * size.Height));
+               content.AddTemplate(writer.GetImportedPage(reader, 1), 0, 0);
+               content.RestoreState();
                document.Close();
             }
             reader.Close();
