@@ -72,6 +72,9 @@ namespace FireFormPDF.Forms2026
             foreach (var page in _pages)
             {
                var reader = new PdfReader(page);
+               // The fields are flattened; a form dictionary left in the catalog would be copied
+               // as a reference to an object that is never written.
+               reader.Catalog.Remove(PdfName.Acroform);
                copy.AddPage(copy.GetImportedPage(reader, 1));
             }
             document.Close();
