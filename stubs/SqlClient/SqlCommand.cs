@@ -23,11 +23,13 @@ namespace System.Data.SqlClient
       public string TypeName { get; set; }
    }
 
-   public class SqlParameterCollection : List<SqlParameter>
+   public class SqlParameterCollection
    {
-      public new SqlParameter Add(SqlParameter parameter)
+      internal readonly List<SqlParameter> Items = new List<SqlParameter>();
+
+      public SqlParameter Add(SqlParameter parameter)
       {
-         base.Add(parameter);
+         Items.Add(parameter);
          return parameter;
       }
 
@@ -57,7 +59,7 @@ namespace System.Data.SqlClient
       {
          var command = new NpgsqlCommand(null, Connection.Inner, Transaction?.Inner);
          string sql = TSqlRewriter.Rewrite(CommandText);
-         foreach (var parameter in Parameters)
+         foreach (var parameter in Parameters.Items)
          {
             string name = parameter.ParameterName.TrimStart('@');
             if (parameter.SqlDbType == SqlDbType.Structured)
