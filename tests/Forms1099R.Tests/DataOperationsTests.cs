@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using FireFormData.Forms2026;
@@ -46,6 +47,27 @@ namespace Forms1099R.Tests
          AssertSameForm((IForm1099R)stored[0], (IForm1099R)read[0]);
          AssertSameForm((IForm1099R)stored[1], (IForm1099R)read[1]);
          Assert.Equal("Unchanged", notStored.RECIPIENTS_last_name_);
+      }
+
+      [Fact]
+      public void InsertAndSelectUnderACommaDecimalDayFirstCulture()
+      {
+         var culture = CultureInfo.CurrentCulture;
+         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+         try
+         {
+            var stored = SampleForms.Make(151, "Weber");
+            var operations = _db.Operations();
+            var result = operations.Insert(new List<object> { stored });
+            Assert.True(result.Success, result.Exception?.Message);
+            var read = new Form1099R { Id = 151 };
+            Assert.True(operations.Select(new List<object> { read }).Success);
+            AssertSameForm(stored, read);
+         }
+         finally
+         {
+            CultureInfo.CurrentCulture = culture;
+         }
       }
 
       [Fact]

@@ -446,10 +446,11 @@ namespace FireFormData.Forms2026
 
          foreach (var column in columns)
          {
-            // Columns are added with no type, so each is a string column. Values assigned below
-            // are converted to text, and the server converts them back to the type's declared
-            // column types when the parameter is sent.
-            table.Columns.Add(column);
+            // Columns are added as object columns, so each cell keeps the value assigned below
+            // (amount, flag, date) as it is, not as text in the current culture, and a null
+            // still becomes DBNull. The server converts them to the type's declared column types
+            // when the parameter is sent.
+            table.Columns.Add(column, typeof(object));
             columnExists.Add(column);
          }
 
