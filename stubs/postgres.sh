@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Stand-in server for SQL Server: starts a local PostgreSQL on 127.0.0.1:55432 (trust auth),
 # installs the sys.table_types / sys.columns / sys.schemas views that the data class reads, and
-# creates the database "forms". Does nothing when the server is already up.
+# creates the database "forms". Does nothing when the server is already up; one that does
+# not answer on the port is stopped first.
 set -euo pipefail
 PORT=55432
 DATA=${FORMS_PG_DATA:-/tmp/forms-pgdata}
@@ -20,6 +21,9 @@ if [ ! -f "$DATA/PG_VERSION" ]; then
    su postgres -c "$BIN/initdb -D '$DATA' -U postgres -A trust" >/dev/null
 fi
 chown postgres "$DATA"
+if [ -f "$DATA/postmaster.pid" ]; then   # a server left by an earlier run that does not answer here
+   su postgres -c "$BIN/pg_ctl -D '$DATA' -m immediate stop" >/dev/null 2>&1 || true
+fi
 su postgres -c "$BIN/pg_ctl -D '$DATA' -l '$DATA/server.log' -w -o \"-p $PORT -h 127.0.0.1 -k /tmp\" start" >/dev/null
 
 SYS_VIEWS="SET client_min_messages = warning;
