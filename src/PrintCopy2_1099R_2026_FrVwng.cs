@@ -41,18 +41,18 @@ namespace FireFormPDF.Forms2026
 				throw new Exception("No printable forms found");
 			}
 
-			List<List<FieldData>> _1099_RdatalList = new List<List<FieldData>>();
+			List<List<FieldData>> allFormData = new List<List<FieldData>>();
 
 			foreach (var form in allForms)
 			{
 				FireFormData.Forms2026.Form1099R _1099_RData = form as FireFormData.Forms2026.Form1099R;
-				List<FieldData> datalist = _1099_RData.ToFieldData();
-				_1099_RdatalList.Add(datalist);
+				List<FieldData> formData = _1099_RData.ToFieldData();
+				allFormData.Add(formData);
 			}
 
 			// With one form per page, both modes give one page per form. SameRecipientPerPage
 			// differs only in adding all default fields instead of those ending in "1".
-			List<List<FieldData>> filledData = FillFormsData(_1099_RdatalList, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
+			List<List<FieldData>> filledData = FillFormsData(allFormData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
 
 			var assembly = Assembly.GetExecutingAssembly();
 			var resourceName = RESOURCE_NAME;
@@ -92,16 +92,16 @@ namespace FireFormPDF.Forms2026
 				throw new Exception("No printable forms found");
 			}
 
-			List<List<FieldData>> _1099_RdatalList = new List<List<FieldData>>();
+			List<List<FieldData>> allFormData = new List<List<FieldData>>();
 
 			foreach (var form in allForms)
 			{
 				FireFormData.Forms2026.Form1099R _1099_RData = form as FireFormData.Forms2026.Form1099R;
-				List<FieldData> datalist = _1099_RData.ToFieldData();
-				_1099_RdatalList.Add(datalist);
+				List<FieldData> formData = _1099_RData.ToFieldData();
+				allFormData.Add(formData);
 			}
 
-			List<List<FieldData>> filledData = FillFormsData(_1099_RdatalList, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
+			List<List<FieldData>> filledData = FillFormsData(allFormData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
 
 			var assembly = Assembly.GetExecutingAssembly();
 			var resourceName = RESOURCE_NAME;
@@ -113,10 +113,10 @@ namespace FireFormPDF.Forms2026
 				generator.ApplyDataToPage(item);
 			}
 
-			List<string> FormsList = generator.SaveToFiles();
+			List<string> files = generator.SaveToFiles();
 
 			// The offsets align the output with pre-printed stock.
-			Render printer = new Render(FormsList, parameters.PrePrintedOffset, parameters.PrePrintedSizeOffset);
+			Render printer = new Render(files, parameters.PrePrintedOffset, parameters.PrePrintedSizeOffset);
 			printer.PrintPdf();
 			
 		}
@@ -127,32 +127,32 @@ namespace FireFormPDF.Forms2026
 			{
 				foreach (var item in data)
 				{
-					List<FieldData> p = new List<FieldData>();
+					List<FieldData> pageData = new List<FieldData>();
 					// The loop runs once here, so "Amt#" becomes "Amt#1".
-					for (Int32 page = 1; page <= numberOfFormsPerPage; page++)
+					for (Int32 formNo = 1; formNo <= numberOfFormsPerPage; formNo++)
 					{
 						foreach (FieldData fd in item)
 						{
 							FieldData tmp = fd.Clone();
 							if (tmp.Name.Contains("#"))
 							{
-								tmp.Name = tmp.Name + page.ToString();
+								tmp.Name = tmp.Name + formNo.ToString();
 							}
-							p.Add(tmp);
+							pageData.Add(tmp);
 						}
 						if (defaultData.Count > 0)
 						{
-							p.AddRange(defaultData);
+							pageData.AddRange(defaultData);
 						}
 					}
 
-					ret.Add(p);
+					ret.Add(pageData);
 				}
 			}
 			else
 			{
 				Int32 formNo = 1;
-				List<FieldData> p = new List<FieldData>();
+				List<FieldData> pageData = new List<FieldData>();
 				foreach (var item in data)
 				{
 					foreach (FieldData fd in item)
@@ -163,31 +163,31 @@ namespace FireFormPDF.Forms2026
 							tmp.Name = tmp.Name + formNo.ToString();
 
 						}
-						p.Add(tmp);
+						pageData.Add(tmp);
 					}
 					if (defaultData.Count > 0)
 					{
 						// Picks the default fields whose names end with the slot number, which is
 						// always "1" in this layout.
 						var formNoData = defaultData.Where(q => q.Name.EndsWith(formNo.ToString())).ToList();
-						p.AddRange(formNoData);
+						pageData.AddRange(formNoData);
 					}
 
 
 					if (formNo >= numberOfFormsPerPage)
 					{
-						ret.Add(p);
+						ret.Add(pageData);
 						// Reset to 0 because the increment below brings it back to 1 for the next
 						// form.
 						formNo = 0;
-						p = new List<FieldData>();
+						pageData = new List<FieldData>();
 					}
 					formNo++;
 				}
 				// Adds any page still being built after the loop.
-				if (p.Count > 0)
+				if (pageData.Count > 0)
 				{
-					ret.Add(p);
+					ret.Add(pageData);
 				}
 			}
 			return ret;

@@ -46,30 +46,30 @@ namespace FireFormPDF.Forms2026 {
 
 			if (operableItems.Count == 0) { throw new Exception("No printable forms found"); }
 
-			List<List<FieldData>> tFormData = new List<List<FieldData>>();
+			List<List<FieldData>> allFormData = new List<List<FieldData>>();
 			
 			foreach (global::FireFormInterfaces.Forms2026.IForm1099R operableItem in operableItems) {
 				// The 'as' cast gives null for an IForm1099R that is not a Form1099R.
 				FireFormData.Forms2026.Form1099R pocoItem = operableItem as FireFormData.Forms2026.Form1099R;
 				List<FieldData> lData = pocoItem.ToFieldData();
-				tFormData.Add(lData);
+				allFormData.Add(lData);
 			}
 
 			// Pairs forms two to a page, or repeats one recipient in both slots in same-recipient
 			// mode.
-			List<List<FieldData>> fdPrintField = FillFormsData(tFormData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
+			List<List<FieldData>> pages = FillFormsData(allFormData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
 
 			var assembly = Assembly.GetExecutingAssembly();
-			Stream lStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
+			Stream pdfTemplate = assembly.GetManifestResourceStream(RESOURCE_NAME);
 
-			Generate gGenerate = new Generate(lStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Overlay);
+			Generate generator = new Generate(pdfTemplate, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Overlay);
 
-			foreach (List<FieldData> dataFields in fdPrintField) { gGenerate.ApplyDataToPage(dataFields); }
+			foreach (List<FieldData> dataFields in pages) { generator.ApplyDataToPage(dataFields); }
 
             // The PDF passes through a temp file that is deleted after its bytes are copied into
             // memory.
             string tempFileName = Path.GetTempFileName();
-			gGenerate.Save(tempFileName);
+			generator.Save(tempFileName);
 
             MemoryStream ms = new MemoryStream(File.ReadAllBytes(tempFileName));
             ms.Position = 0;
@@ -86,27 +86,27 @@ namespace FireFormPDF.Forms2026 {
 
 			if (operableItems.Count == 0) { throw new Exception("No printable forms found"); }
 
-			List<List<FieldData>> tFormData = new List<List<FieldData>>();
+			List<List<FieldData>> allFormData = new List<List<FieldData>>();
 			
 			foreach (global::FireFormInterfaces.Forms2026.IForm1099R operableItem in operableItems) {
 				FireFormData.Forms2026.Form1099R pocoItem = operableItem as FireFormData.Forms2026.Form1099R;
 				List<FieldData> lData = pocoItem.ToFieldData();
-				tFormData.Add(lData);
+				allFormData.Add(lData);
 			}
 
-			List<List<FieldData>> fdPrintField = FillFormsData(tFormData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
+			List<List<FieldData>> pages = FillFormsData(allFormData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
 
 			var assembly = Assembly.GetExecutingAssembly();
-			Stream lStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
+			Stream pdfTemplate = assembly.GetManifestResourceStream(RESOURCE_NAME);
 
-			Generate gGenerate = new Generate(lStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Overlay);
+			Generate generator = new Generate(pdfTemplate, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Overlay);
 
-			foreach (List<FieldData> dataFields in fdPrintField) { gGenerate.ApplyDataToPage(dataFields); }
+			foreach (List<FieldData> dataFields in pages) { generator.ApplyDataToPage(dataFields); }
 
-			List<string> files = gGenerate.SaveToFiles();
+			List<string> files = generator.SaveToFiles();
 
-			Render printPreview = new Render(files, parameters.PrePrintedOffset, parameters.PrePrintedSizeOffset);
-			printPreview.PrintPdf();
+			Render printer = new Render(files, parameters.PrePrintedOffset, parameters.PrePrintedSizeOffset);
+			printer.PrintPdf();
 		}
 
 		/// <summary>

@@ -43,18 +43,18 @@ namespace FireFormPDF.Forms2026
 
 		
 
-			List<List<FieldData>> _1099_RdatalList = new List<List<FieldData>>();
+			List<List<FieldData>> allFormData = new List<List<FieldData>>();
 
 			foreach (var form in allForms)
 			{
 				FireFormData.Forms2026.Form1099R _1099_RData = form as FireFormData.Forms2026.Form1099R;
-				List<FieldData> datalist = _1099_RData.ToFieldData();
-				_1099_RdatalList.Add(datalist);
+				List<FieldData> formData = _1099_RData.ToFieldData();
+				allFormData.Add(formData);
 			}
 
 			// SameRecipientPerPage puts one recipient in both slots of a page. Otherwise,
 			// consecutive forms are paired onto pages.
-			List<List<FieldData>> filledData = FillFormsData(_1099_RdatalList, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
+			List<List<FieldData>> filledData = FillFormsData(allFormData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
 
 			var assembly = Assembly.GetExecutingAssembly();
 			var resourceName = RESOURCE_NAME;
@@ -93,16 +93,16 @@ namespace FireFormPDF.Forms2026
 				throw new Exception("No printable forms found");
 			}
 
-			List<List<FieldData>> _1099_RdatalList = new List<List<FieldData>>();
+			List<List<FieldData>> allFormData = new List<List<FieldData>>();
 
 			foreach (var form in allForms)
 			{
 				FireFormData.Forms2026.Form1099R _1099_RData = form as FireFormData.Forms2026.Form1099R;
-				List<FieldData> datalist = _1099_RData.ToFieldData();
-				_1099_RdatalList.Add(datalist);
+				List<FieldData> formData = _1099_RData.ToFieldData();
+				allFormData.Add(formData);
 			}
 
-			List<List<FieldData>> filledData = FillFormsData(_1099_RdatalList, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
+			List<List<FieldData>> filledData = FillFormsData(allFormData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
 
 			var assembly = Assembly.GetExecutingAssembly();
 			var resourceName = RESOURCE_NAME;
@@ -114,10 +114,10 @@ namespace FireFormPDF.Forms2026
 				generator.ApplyDataToPage(item);
 			}
 
-			List<string> FormsList = generator.SaveToFiles();
+			List<string> files = generator.SaveToFiles();
 
 			// The offsets shift and scale output to line up with pre-printed stock.
-			Render printer = new Render(FormsList, parameters.PrePrintedOffset, parameters.PrePrintedSizeOffset);
+			Render printer = new Render(files, parameters.PrePrintedOffset, parameters.PrePrintedSizeOffset);
 			printer.PrintPdf();
 			
 		}
@@ -128,32 +128,32 @@ namespace FireFormPDF.Forms2026
 			{
 				foreach (var item in data)
 				{
-					List<FieldData> p = new List<FieldData>();
+					List<FieldData> pageData = new List<FieldData>();
 					// Example: "Amt#" yields "Amt#1" and "Amt#2" from the same form.
-					for (Int32 page = 1; page <= numberOfFormsPerPage; page++)
+					for (Int32 formNo = 1; formNo <= numberOfFormsPerPage; formNo++)
 					{
 						foreach (FieldData fd in item)
 						{
 							FieldData tmp = fd.Clone();
 							if (tmp.Name.Contains("#"))
 							{
-								tmp.Name = tmp.Name + page.ToString();
+								tmp.Name = tmp.Name + formNo.ToString();
 							}
-							p.Add(tmp);
+							pageData.Add(tmp);
 						}
 						if (defaultData.Count > 0)
 						{
-							p.AddRange(defaultData);
+							pageData.AddRange(defaultData);
 						}
 					}
 
-					ret.Add(p);
+					ret.Add(pageData);
 				}
 			}
 			else
 			{
 				Int32 formNo = 1;
-				List<FieldData> p = new List<FieldData>();
+				List<FieldData> pageData = new List<FieldData>();
 				foreach (var item in data)
 				{
 					foreach (FieldData fd in item)
@@ -164,30 +164,30 @@ namespace FireFormPDF.Forms2026
 							tmp.Name = tmp.Name + formNo.ToString();
 
 						}
-						p.Add(tmp);
+						pageData.Add(tmp);
 					}
 					if (defaultData.Count > 0)
 					{
 						// Adds only the default fields whose names end with the slot number, so
 						// each slot gets its own defaults.
 						var formNoData = defaultData.Where(q => q.Name.EndsWith(formNo.ToString())).ToList();
-						p.AddRange(formNoData);
+						pageData.AddRange(formNoData);
 					}
 
 
 					if (formNo >= numberOfFormsPerPage)
 					{
-						ret.Add(p);
+						ret.Add(pageData);
 						// Reset to 0 because the increment below makes the next form slot 1.
 						formNo = 0;
-						p = new List<FieldData>();
+						pageData = new List<FieldData>();
 					}
 					formNo++;
 				}
 				// Keeps the half page left over when the form count is odd.
-				if (p.Count > 0)
+				if (pageData.Count > 0)
 				{
-					ret.Add(p);
+					ret.Add(pageData);
 				}
 			}
 			return ret;
