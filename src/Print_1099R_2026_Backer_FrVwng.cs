@@ -26,8 +26,7 @@ namespace FireFormPDF.Forms2026
 		{
 			var wanted_type = typeof(IForm1099R);
 			// Filters to IForm1099R items and keeps their order. Other items are skipped silently.
-			List<IForm1099R> forms = objects.Where(q => wanted_type.IsAssignableFrom(q.GetType())).Select(q => (IForm1099R)q).ToList();
-			return forms;
+			return objects.Where(q => wanted_type.IsAssignableFrom(q.GetType())).Select(q => (IForm1099R)q).ToList();
 		}
 
 
@@ -56,8 +55,7 @@ namespace FireFormPDF.Forms2026
 			List<List<FieldData>> filledData = FillFormsData(allFormData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
 
 			var assembly = Assembly.GetExecutingAssembly();
-			var resourceName = RESOURCE_NAME;
-			Stream pdfTemplate = assembly.GetManifestResourceStream(resourceName);
+			Stream pdfTemplate = assembly.GetManifestResourceStream(RESOURCE_NAME);
 
 			
 			// The last argument is true only for physical printing, for pre-printed paper layout.
@@ -103,8 +101,7 @@ namespace FireFormPDF.Forms2026
 			List<List<FieldData>> filledData = FillFormsData(allFormData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.SameRecipientPerPage, parameters.DefaultData);
 
 			var assembly = Assembly.GetExecutingAssembly();
-			var resourceName = RESOURCE_NAME;
-			Stream pdfTemplate = assembly.GetManifestResourceStream(resourceName);
+			Stream pdfTemplate = assembly.GetManifestResourceStream(RESOURCE_NAME);
 
 			var generator = new Forms2026.Generate(pdfTemplate, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Physical);
 			foreach (var item in filledData)

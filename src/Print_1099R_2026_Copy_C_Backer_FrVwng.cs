@@ -32,11 +32,9 @@ namespace FireFormPDF.Forms2026 {
 		public List<IForm1099R> ExtractOperableItems(List<Object> objects) {
 
 			Type operableType = typeof(global::FireFormInterfaces.Forms2026.IForm1099R);
-			List<IForm1099R> operableItems = objects.Where(q => operableType.IsAssignableFrom(q.GetType()))
+			return objects.Where(q => operableType.IsAssignableFrom(q.GetType()))
 				.Select(q => (IForm1099R)q)
 				.ToList();
-
-			return operableItems;
         }
 
 		/// <summary>

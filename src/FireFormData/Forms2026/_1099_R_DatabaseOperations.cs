@@ -149,11 +149,9 @@ namespace FireFormData.Forms2026
       private List<IForm1099R> ChangeListType(List<object> objects)
       {
          var interfaceType = typeof(IForm1099R);
-         var dataItems = objects
+         return objects
             .Where(q => interfaceType.IsAssignableFrom(q.GetType()))
             .Select(q => (IForm1099R)q).ToList();
-
-         return dataItems;
       }
 
       /// <summary>
@@ -163,10 +161,8 @@ namespace FireFormData.Forms2026
       public List<object> ExtractOperableItems(List<object> objects)
       {
          var interfaceType = typeof(IForm1099R);
-         var dataItems = objects
+         return objects
             .Where(q => interfaceType.IsAssignableFrom(q.GetType())).ToList();
-
-         return dataItems;
       }
 
 
@@ -1050,8 +1046,7 @@ namespace FireFormData.Forms2026
          secondSql = secondSql.Substring(0, secondSql.Length - 2);
 
          // The result has the form INSERT INTO t ([Id], [x]) SELECT [Id], [x] FROM @rows.
-         var sql = initSql + secondSql + " FROM @rows";
-         return sql;
+         return initSql + secondSql + " FROM @rows";
       }
 
       private string GetUpdateSql()
@@ -1147,8 +1142,7 @@ namespace FireFormData.Forms2026
          initSql = initSql.Substring(0, initSql.Length - 2);
 
          // The ON clause is kept as a separate string, appended after the FROM and JOIN part.
-         var result = initSql + secondSql + whereSql;
-         return result;
+         return initSql + secondSql + whereSql;
       }
 
       private string GetSelectSql()
@@ -1245,8 +1239,7 @@ namespace FireFormData.Forms2026
          // Id is always in the list, so trimming the final ", " is always well-formed.
          initSql = initSql.Substring(0, initSql.Length - 2);
 
-         var result = initSql + secondSql + whereSql;
-         return result;
+         return initSql + secondSql + whereSql;
       }
 
       /// <summary>
@@ -1259,8 +1252,7 @@ namespace FireFormData.Forms2026
          string secondSql = @"FROM [Forms2026].[1099-R] a INNER JOIN @rows b ";
          string whereSql = @"ON a.[Id] = b.Id";
 
-         var result = initSql + secondSql + whereSql;
-         return result;
+         return initSql + secondSql + whereSql;
       }
       
       /// <summary>
