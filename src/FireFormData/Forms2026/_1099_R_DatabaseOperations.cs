@@ -105,8 +105,8 @@ namespace FireFormData.Forms2026
 
             // When every chunk succeeded, any one of the results is returned, since all carry the
             // same success state.
-            results.TryTake(out DatabaseOperationResult dummy);
-            return dummy;
+            results.TryTake(out DatabaseOperationResult anyResult);
+            return anyResult;
          }
       }
 
